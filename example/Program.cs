@@ -1,0 +1,2 @@
+// Starts the game: dotnet run --project example -- ARGS (see README.md).
+return Scene.Run(args);
