@@ -219,7 +219,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SpecialPersonHidesThePatientBeforeTheLevelsOneAndHeadsBack()
+    public void SpecialPersonHidesTargetLevelMinus2AndHeadsBack()
     {
         var scene = Play(3, "zone:Ring", "tap", "reach:specialPerson");
         var paramedic = scene.paramedic;
