@@ -210,6 +210,7 @@ public class levelScript : MonoBehaviour {
         if (healthImage.fillAmount == 0)
         {
             levelfailImage.gameObject.SetActive(true);
+            Time.timeScale = 0;
         }
 
         if (timeBar.fillAmount==0)

@@ -112,6 +112,7 @@ public class navMesh : MonoBehaviour  {
             {
                 agent.destination = level6.transform.position;
                 GetComponent<Animator>().SetBool("trigger", false);
+                levelScript.variable = 0;
                 StartCoroutine("method");
             }
             

@@ -71,8 +71,9 @@ public class GameTests
         Assert.False(Shown(scene.level.levelfailImage));
         scene.Play("hit:wall");
         Assert.True(Shown(scene.level.levelfailImage));
-        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0, Time.timeScale);
 
+        PlayerLoop.Clear();
         scene = Play(1, "hit:audience", "0.4");
         Assert.Equal(.9f, scene.level.healthImage.fillAmount, 4);
         Assert.False(Shown(scene.level.levelfailImage));
@@ -171,6 +172,7 @@ public class GameTests
         scene.Play("zone:ring");
         scene.Play("tap");
         Assert.Equal((levelNo == 3 ? paramedic.level3 : paramedic.level6).transform.position, Heading(scene));
+        Assert.Equal(0, levelScript.variable);
         scene.Play("3.9");
         Assert.False(Shown(paramedic.levlImage.gameObject));
         scene.Play("0.2");
