@@ -8,8 +8,8 @@ public class navMesh : MonoBehaviour  {
    
   
     NavMeshAgent agent;
-    Vector3 vctr;
-    Vector3 vectr;
+    Vector3 cubePosition;
+    Vector3 patientPosition;
 
     public GameObject person;
     public GameObject cube;
@@ -24,42 +24,42 @@ public class navMesh : MonoBehaviour  {
     public Image image;
     public Image levlImage;
 
-    bool flag = true;
-    int newVariable;
-    bool flg;
+    bool goToPatient = true;
+    int secondPatient;
+    bool returnToCube;
     
  
 
     void Awake()
     {
         // The cube's starting position is recorded before hiding it; it is the return point used
-        // while flg is set.
-        vctr = cube.transform.position;
+        // while returnToCube is set.
+        cubePosition = cube.transform.position;
         cube.gameObject.SetActive(false);
 
         // Patient per level: Target[0], [1], [2], [1], [3], [4] for levels 1 to 6. Level 4
         // switches to Target[2] later.
         if (levelScript.level == 1)
         {
-            vectr = Target[levelScript.level - 1].transform.position;
+            patientPosition = Target[levelScript.level - 1].transform.position;
         }
         if (levelScript.level == 3 || levelScript.level == 2)
         {
-            vectr = Target[levelScript.level - 1].transform.position;
+            patientPosition = Target[levelScript.level - 1].transform.position;
         }
         if (levelScript.level == 4)
         {
-            vectr = Target[levelScript.level - 3].transform.position;
+            patientPosition = Target[levelScript.level - 3].transform.position;
         }
 
         if (levelScript.level == 5)
         {
-            vectr = Target[levelScript.level - 2].transform.position;
+            patientPosition = Target[levelScript.level - 2].transform.position;
 			
 		}
 		if (levelScript.level == 6) 
 		{
-			vectr = Target [levelScript.level - 2].transform.position;
+			patientPosition = Target [levelScript.level - 2].transform.position;
 		}
 
 	}
@@ -73,29 +73,29 @@ public class navMesh : MonoBehaviour  {
 
     void Update()
     {
-        // Re-sent each frame until the patient trigger clears flag.
-        if (flag)
+        // Re-sent each frame until the patient trigger clears goToPatient.
+        if (goToPatient)
         {
-            agent.destination = vectr;
+            agent.destination = patientPosition;
         }
-        if (flg)
+        if (returnToCube)
         {
-            agent.destination = vctr;
-            if (agent.destination==vctr)
+            agent.destination = cubePosition;
+            if (agent.destination==cubePosition)
             {
               
-                flg = false;
+                returnToCube = false;
             }
         }
         // Runs after the block above, so on level 4's second leg the cube's current position
-        // overrides vctr in the same frame.
-        if (flg && newVariable==1)
+        // overrides cubePosition in the same frame.
+        if (returnToCube && secondPatient==1)
         {
             agent.destination = cube.transform.position;
             if (agent.destination == cube.transform.position)
             {
                 
-                flg = false;
+                returnToCube = false;
             }
         }
         if (levelScript.variable==1)
@@ -122,13 +122,13 @@ public class navMesh : MonoBehaviour  {
         {
            
             
-            // Level 4's second patient. newVariable 1 marks the second leg for OnTriggerEnter, and
-            // the capsule collider comes back so the Cube trigger fires again.
-            vectr = Target[2].transform.position;
-            agent.destination = vectr;
+            // Level 4's second patient. secondPatient 1 marks the second leg for OnTriggerEnter,
+            // and the capsule collider comes back so the Cube trigger fires again.
+            patientPosition = Target[2].transform.position;
+            agent.destination = patientPosition;
             GetComponent<Animator>().SetBool("trigger", false);
             levelScript.variable = 0;
-            newVariable = 1;
+            secondPatient = 1;
             
 
             GetComponent<CapsuleCollider>().enabled = true;
@@ -157,9 +157,10 @@ public class navMesh : MonoBehaviour  {
     {
         if (obj.gameObject.tag == "person")
         {
-            // Stops chasing vectr. Levels 1, 4 and 5 play "trigger" and wait 5 s. Levels 2, 3 and
-            // 6 play "triggr", a separate Animator parameter, hide the patient and wait 0.5 s.
-            flag = false;
+            // Stops chasing patientPosition. Levels 1, 4 and 5 play "trigger" and wait 5 s.
+            // Levels 2, 3 and 6 play "triggr", a separate Animator parameter, hide the patient and
+            // wait 0.5 s.
+            goToPatient = false;
             if (levelScript.level == 1)
             {   
                 GetComponent<Animator>().SetBool("trigger", true);
@@ -182,7 +183,7 @@ public class navMesh : MonoBehaviour  {
                 cube.gameObject.GetComponent<BoxCollider>().enabled = true;
                 
             }
-            if (levelScript.level==4 && newVariable==0)
+            if (levelScript.level==4 && secondPatient==0)
             {
                 GetComponent<Animator>().SetBool("trigger", true);
                 GetComponent<NavMeshAgent>().enabled = false;
@@ -191,7 +192,7 @@ public class navMesh : MonoBehaviour  {
                 StartCoroutine("Wait");
                 cube.gameObject.GetComponent<BoxCollider>().enabled = true;
             }
-            if (levelScript.level==4 && newVariable==1)
+            if (levelScript.level==4 && secondPatient==1)
             {
                 GetComponent<Animator>().SetBool("trigger", true);
                 GetComponent<NavMeshAgent>().enabled = false;
@@ -230,7 +231,7 @@ public class navMesh : MonoBehaviour  {
             
             if (levelScript.level==3)
             {
-                flg = false;
+                returnToCube = false;
                 camera.gameObject.SetActive(false);
                 cube.gameObject.SetActive(false);
                 target2[0].gameObject.SetActive(true);
@@ -238,11 +239,11 @@ public class navMesh : MonoBehaviour  {
                 GetComponent<NavMeshAgent>().enabled = true;
                 GetComponent<CapsuleCollider>().enabled = false;
                 ambulance.gameObject.GetComponent<Rigidbody>().isKinematic = false;
-                flg = false;
+                returnToCube = false;
                 gameObject.SetActive(false);
                 levelScript.flagz = true;
             }
-            else if (levelScript.level == 4 && newVariable == 0)
+            else if (levelScript.level == 4 && secondPatient == 0)
             {
                 // First level 4 leg: activates Target[2] and target2[1] for the second patient.
                 imageScript.flag = true;
@@ -251,7 +252,7 @@ public class navMesh : MonoBehaviour  {
                 GetComponent<Animator>().SetBool("trigger", true);
                 GetComponent<NavMeshAgent>().enabled = true;
                 GetComponent<CapsuleCollider>().enabled = false;
-                flg = false;
+                returnToCube = false;
                 target2[1].gameObject.SetActive(true);
                 gameObject.SetActive(false);
                 ambulance.gameObject.GetComponent<Rigidbody>().isKinematic = false;
@@ -259,7 +260,7 @@ public class navMesh : MonoBehaviour  {
                 Target[2].gameObject.SetActive(true);
                 levelScript.flagz = true;
             }
-            else if (levelScript.level == 4 && newVariable == 1)
+            else if (levelScript.level == 4 && secondPatient == 1)
             {
                 imageScript.flag = true;
                 camera.gameObject.SetActive(false);
@@ -268,7 +269,7 @@ public class navMesh : MonoBehaviour  {
                 GetComponent<NavMeshAgent>().enabled = true;
                 GetComponent<CapsuleCollider>().enabled = false;
 
-                flg = false;
+                returnToCube = false;
                 gameObject.SetActive(false);
                 ambulance.gameObject.GetComponent<Rigidbody>().isKinematic = false;
                 levelScript.flagz = true;
@@ -282,8 +283,8 @@ public class navMesh : MonoBehaviour  {
                 if (levelScript.variable == 3)
                 {
                     {
-                        flg = false;
-                        flag = false;
+                        returnToCube = false;
+                        goToPatient = false;
                         camera.SetActive(false);
                         GetComponent<Animator>().SetBool("trigger", true);
                         gameObject.SetActive(false);
@@ -295,7 +296,7 @@ public class navMesh : MonoBehaviour  {
                 }
                 else
                 {
-                    flag = false;
+                    goToPatient = false;
                     imageScript.flag = true;
                     camera.SetActive(false);
                     cube.gameObject.SetActive(false);
@@ -305,7 +306,7 @@ public class navMesh : MonoBehaviour  {
 
                     
 
-                    flg = false;
+                    returnToCube = false;
                     gameObject.SetActive(false);
                     ambulance.gameObject.GetComponent<Rigidbody>().isKinematic = false;
                     levelScript.flagz = true;
@@ -316,7 +317,7 @@ public class navMesh : MonoBehaviour  {
             else if (levelScript.level == 6)
             {
 
-                flg = false;
+                returnToCube = false;
                 imageScript.flag = true;
                 camera.gameObject.SetActive(false);
                 cube.gameObject.SetActive(false);
@@ -326,7 +327,7 @@ public class navMesh : MonoBehaviour  {
 
                
 
-                flg = false;
+                returnToCube = false;
                 gameObject.SetActive(false);
                 ambulance.gameObject.GetComponent<Rigidbody>().isKinematic = false;
                 levelScript.flagz = true;
@@ -344,11 +345,11 @@ public class navMesh : MonoBehaviour  {
 
         if(obj.gameObject.tag=="specialPerson")
         {
-            flag = false;
+            goToPatient = false;
             GetComponent<Animator>().SetBool("triggr", false);
 
             // Uses level - 2, so this tag only works from level 2 on. For levels 5 and 6 it hides
-            // the same target vectr pointed at.
+            // the same target patientPosition pointed at.
             Target[levelScript.level - 2].gameObject.SetActive(false);
             GetComponent<NavMeshAgent>().enabled = false;
             StartCoroutine("Method");
@@ -372,7 +373,7 @@ public class navMesh : MonoBehaviour  {
             GetComponent<NavMeshAgent>().enabled = true;
 
             cube.gameObject.SetActive(true);
-            flg = true;
+            returnToCube = true;
 
         }
         else
@@ -383,7 +384,7 @@ public class navMesh : MonoBehaviour  {
             GetComponent<NavMeshAgent>().enabled = true;
 
             cube.gameObject.SetActive(true);
-            flg = true;
+            returnToCube = true;
 
         }
 
@@ -428,7 +429,7 @@ public class navMesh : MonoBehaviour  {
         GetComponent<NavMeshAgent>().enabled = true;
 
         cube.gameObject.SetActive(true);
-        flg = true;
+        returnToCube = true;
 
        
     }
