@@ -34,7 +34,7 @@ public class levelScript : MonoBehaviour {
     
     Vector3 positin;
     int hits;
-    float Healthcount;
+    float timeDrain;
     public static int variable = 0;
     public static int countr = 0;
     public static bool flagz;
@@ -128,7 +128,7 @@ public class levelScript : MonoBehaviour {
         {
             // Drained per frame. 0.0002 empties the bar in 5000 frames, about 83 s at 60 fps;
             // 0.00015 takes about 111 s and 0.0001 about 167 s.
-            Healthcount = .0002f;
+            timeDrain = .0002f;
 
             instruction.transform.GetChild(Level - 1).gameObject.SetActive(true);
             destination.transform.GetChild(Level - 1).gameObject.SetActive(true);
@@ -139,7 +139,7 @@ public class levelScript : MonoBehaviour {
         }
           if (Level == 2)
         {
-            Healthcount = .0002f;
+            timeDrain = .0002f;
 
             instruction.transform.GetChild(Level - 1).gameObject.SetActive(true);
             destination.transform.GetChild(Level - 1).gameObject.SetActive(true);
@@ -152,7 +152,7 @@ public class levelScript : MonoBehaviour {
         }
         if (Level == 3)
         {
-            Healthcount = .00015f;
+            timeDrain = .00015f;
 
             instruction.transform.GetChild(Level - 1).gameObject.SetActive(true);
             destination.transform.GetChild(Level - 1).gameObject.SetActive(true);
@@ -164,7 +164,7 @@ public class levelScript : MonoBehaviour {
         }
         if (Level == 4)
         {
-            Healthcount = .00015f;
+            timeDrain = .00015f;
 
             instruction.transform.GetChild(Level - 1).gameObject.SetActive(true);
             destination.transform.GetChild(Level).gameObject.SetActive(true);
@@ -177,7 +177,7 @@ public class levelScript : MonoBehaviour {
         {
             
 
-            Healthcount = .00015f;
+            timeDrain = .00015f;
 
             instruction.transform.GetChild(Level - 1).gameObject.SetActive(true);
             destination.transform.GetChild(6).gameObject.SetActive(true);
@@ -190,7 +190,7 @@ public class levelScript : MonoBehaviour {
         }
         if (Level == 6)
         {
-            Healthcount = .0001f;
+            timeDrain = .0001f;
             instruction.transform.GetChild(Level -1).gameObject.SetActive(true);
             destination.transform.GetChild(9).gameObject.SetActive(true);
 
@@ -205,7 +205,7 @@ public class levelScript : MonoBehaviour {
     }
 	
 	void Update () {
-        timeBar.fillAmount -= Healthcount;
+        timeBar.fillAmount -= timeDrain;
         // Image.fillAmount is clamped to 0..1, so this exact comparison with 0 is reached.
         if (healthImage.fillAmount == 0)
         {
