@@ -178,7 +178,7 @@ public class Scene
             + $"paramedic {(medic.activeSelf ? "on" : "off")} heading for "
             + $"{objects.FirstOrDefault(o => o != medic && o.transform.position == destination)?.name ?? "-"}, "
             + $"trigger {animator.GetBool("trigger")}, triggr {animator.GetBool("triggr")}, "
-            + $"ikActive {medic.GetComponent<ikController1>().ikActive}, variable {levelScript.variable}, "
+            + $"ikActive {medic.GetComponent<ikController1>().ikActive}, command {levelScript.command}, "
             + $"flagz {levelScript.flagz}, kinematic {level.GetComponent<Rigidbody>().isKinematic}";
     }
 

@@ -35,7 +35,7 @@ public class levelScript : MonoBehaviour {
     Vector3 positin;
     int hits;
     float timeDrain;
-    public static int variable = 0;
+    public static int command = 0;
     public static int countr = 0;
     public static bool flagz;
 
@@ -276,26 +276,26 @@ public class levelScript : MonoBehaviour {
                 
                 img.gameObject.SetActive(true);
                 flagz = false;
-                variable = 0;
+                command = 0;
             }
             if (level == 6)
 
             {
                 imageScript.flage = true;
-                variable = 0;
+                command = 0;
                 img.gameObject.SetActive(true);
                 flagz = false;
 
             }
         }
 
-        // variable 3 makes navMesh take the alternate level 5 branch when the helper returns to
+        // command 3 makes navMesh take the alternate level 5 branch when the helper returns to
         // the Cube.
         if (obj.gameObject.tag == "Ring1" && level==5 && countr==0)
         {
 
             imageScript.flag = false;
-            variable = 3;
+            command = 3;
             imageScript.flage = true;
             
             flagz = false;
@@ -310,7 +310,7 @@ public class levelScript : MonoBehaviour {
         }
 
         // Tags are case-sensitive, so "ring" and "ring1" are separate from "Ring" and "Ring1". The
-        // variable values are commands for navMesh.Update: 1 sends the helper to the level 3 or 6
+        // command values are read by navMesh.Update: 1 sends the helper to the level 3 or 6
         // end point, 2 retargets level 4 to its second patient, and 5 walks to the level 5 point.
         if (obj.gameObject.tag == "ring")
         {
@@ -330,14 +330,14 @@ public class levelScript : MonoBehaviour {
                 
                 imageScript.flage = true;
 
-                variable = 1;
+                command = 1;
                 img.gameObject.SetActive(true);
             }
             if (level == 4)
             {
                 imageScript.flag = false;
 
-                variable = 2;
+                command = 2;
                 
                 imageScript.flage = true;
 
@@ -350,7 +350,7 @@ public class levelScript : MonoBehaviour {
                 imageScript.flag = false;
 
                 imageScript.flage = true;
-                variable = 1;
+                command = 1;
                 flagz = false;
                 img.gameObject.SetActive(true);
 
@@ -362,7 +362,7 @@ public class levelScript : MonoBehaviour {
                 flagz = false;
             
             imageScript.flage = true;
-            variable = 5;
+            command = 5;
             img.gameObject.SetActive(true);
         }
     }

@@ -98,27 +98,27 @@ public class navMesh : MonoBehaviour  {
                 returnToCube = false;
             }
         }
-        if (levelScript.variable==1)
+        if (levelScript.command==1)
         {
              // After 4 s, method shows levlImage, hides the helper and pauses the game.
              if (levelScript.level==3)
             {
                 agent.destination = level3.transform.position;
                 GetComponent<Animator>().SetBool("trigger", false);
-                levelScript.variable = 0;
+                levelScript.command = 0;
                 StartCoroutine("method");
             }
             if (levelScript.level==6)
             {
                 agent.destination = level6.transform.position;
                 GetComponent<Animator>().SetBool("trigger", false);
-                levelScript.variable = 0;
+                levelScript.command = 0;
                 StartCoroutine("method");
             }
             
            
         }
-        if (levelScript.variable == 2)
+        if (levelScript.command == 2)
         {
            
             
@@ -127,7 +127,7 @@ public class navMesh : MonoBehaviour  {
             patientPosition = Target[2].transform.position;
             agent.destination = patientPosition;
             GetComponent<Animator>().SetBool("trigger", false);
-            levelScript.variable = 0;
+            levelScript.command = 0;
             secondPatient = 1;
             
 
@@ -135,12 +135,12 @@ public class navMesh : MonoBehaviour  {
             
 
         }
-        if (levelScript.variable==3)
+        if (levelScript.command==3)
         {
         }
-        if (levelScript.variable==5)
+        if (levelScript.command==5)
         {   
-            // function1 clears variable after 2 s of game time; until then this block runs every
+            // function1 clears command after 2 s of game time; until then this block runs every
             // frame.
             agent.destination = level5.transform.position;
 
@@ -279,8 +279,8 @@ public class navMesh : MonoBehaviour  {
             }
             else if (levelScript.level == 5)
             {
-                // variable 3 comes from the level 5 "Ring1" stay with countr at 0.
-                if (levelScript.variable == 3)
+                // command 3 comes from the level 5 "Ring1" stay with countr at 0.
+                if (levelScript.command == 3)
                 {
                     {
                         returnToCube = false;
@@ -413,7 +413,7 @@ public class navMesh : MonoBehaviour  {
         yield return new WaitForSeconds(2f);
         image.gameObject.SetActive(true);
 
-        levelScript.variable = 0;
+        levelScript.command = 0;
     }
    
     /// <summary>

@@ -172,7 +172,7 @@ public class GameTests
         scene.Play("zone:ring");
         scene.Play("tap");
         Assert.Equal((levelNo == 3 ? paramedic.level3 : paramedic.level6).transform.position, Heading(scene));
-        Assert.Equal(0, levelScript.variable);
+        Assert.Equal(0, levelScript.command);
         scene.Play("3.9");
         Assert.False(Shown(paramedic.levlImage.gameObject));
         scene.Play("0.2");
@@ -214,7 +214,7 @@ public class GameTests
         Assert.True(Shown(paramedic.image.gameObject));
 
         scene = Play(5, "zone:Ring", "tap", "reach:person", "5", "zone:Ring1");
-        Assert.Equal(3, levelScript.variable);
+        Assert.Equal(3, levelScript.command);
         scene.Play("reach:Cube");
         Assert.True(Shown(scene.paramedic.target2[4]));
         Assert.False(Shown(scene.paramedic.target2[2]));
