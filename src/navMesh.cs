@@ -25,7 +25,7 @@ public class navMesh : MonoBehaviour  {
     public Image levlImage;
 
     bool goToPatient = true;
-    int secondPatient;
+    int newVariable;
     bool returnToCube;
     
  
@@ -89,7 +89,7 @@ public class navMesh : MonoBehaviour  {
         }
         // Runs after the block above, so on level 4's second leg the cube's current position
         // overrides cubePosition in the same frame.
-        if (returnToCube && secondPatient==1)
+        if (returnToCube && newVariable==1)
         {
             agent.destination = cube.transform.position;
             if (agent.destination == cube.transform.position)
@@ -122,13 +122,13 @@ public class navMesh : MonoBehaviour  {
         {
            
             
-            // Level 4's second patient. secondPatient 1 marks the second leg for OnTriggerEnter,
-            // and the capsule collider comes back so the Cube trigger fires again.
+            // Level 4's second patient. newVariable 1 marks the second leg for OnTriggerEnter, and
+            // the capsule collider comes back so the Cube trigger fires again.
             patientPosition = Target[2].transform.position;
             agent.destination = patientPosition;
             GetComponent<Animator>().SetBool("trigger", false);
             levelScript.command = 0;
-            secondPatient = 1;
+            newVariable = 1;
             
 
             GetComponent<CapsuleCollider>().enabled = true;
@@ -183,7 +183,7 @@ public class navMesh : MonoBehaviour  {
                 cube.gameObject.GetComponent<BoxCollider>().enabled = true;
                 
             }
-            if (levelScript.level==4 && secondPatient==0)
+            if (levelScript.level==4 && newVariable==0)
             {
                 GetComponent<Animator>().SetBool("trigger", true);
                 GetComponent<NavMeshAgent>().enabled = false;
@@ -192,7 +192,7 @@ public class navMesh : MonoBehaviour  {
                 StartCoroutine("Wait");
                 cube.gameObject.GetComponent<BoxCollider>().enabled = true;
             }
-            if (levelScript.level==4 && secondPatient==1)
+            if (levelScript.level==4 && newVariable==1)
             {
                 GetComponent<Animator>().SetBool("trigger", true);
                 GetComponent<NavMeshAgent>().enabled = false;
@@ -243,7 +243,7 @@ public class navMesh : MonoBehaviour  {
                 gameObject.SetActive(false);
                 levelScript.flagz = true;
             }
-            else if (levelScript.level == 4 && secondPatient == 0)
+            else if (levelScript.level == 4 && newVariable == 0)
             {
                 // First level 4 leg: activates Target[2] and target2[1] for the second patient.
                 imageScript.flag = true;
@@ -260,7 +260,7 @@ public class navMesh : MonoBehaviour  {
                 Target[2].gameObject.SetActive(true);
                 levelScript.flagz = true;
             }
-            else if (levelScript.level == 4 && secondPatient == 1)
+            else if (levelScript.level == 4 && newVariable == 1)
             {
                 imageScript.flag = true;
                 camera.gameObject.SetActive(false);
